@@ -184,8 +184,7 @@ namespace script
             board.NewLayout();
             timePassed = 0;
             timeText.text = $"Time: 00:00";
-            // Starts at -1, although the label shows 0.
-            movesCounter = -1;
+            movesCounter = 0;
             movesCounterText.text = $"Moves: 0";
             // State is set to Game before the menu is hidden so the timer and input resume at
             // once.
