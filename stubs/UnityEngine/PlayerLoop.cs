@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 
 namespace UnityEngine
 {
@@ -24,7 +25,15 @@ namespace UnityEngine
             time = 0;
             Application.version = version;
             Application.quitRequested = false;
-            foreach (var type in game.GetTypes()) type.TypeInitializer?.Invoke(null, null);
+            foreach (var initializer in game.GetTypes().Select(t => t.TypeInitializer).Where(i => i != null))
+            {
+                // Runs the static initializer again, which reflection's Invoke does not do once it has run.
+                var reload = new DynamicMethod("Reload", null, Type.EmptyTypes, game.ManifestModule, true);
+                var il = reload.GetILGenerator();
+                il.Emit(OpCodes.Call, initializer);
+                il.Emit(OpCodes.Ret);
+                reload.Invoke(null, null);
+            }
         }
 
         public static void Awake()
