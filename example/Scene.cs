@@ -17,10 +17,9 @@ public class Scene
     private const float FRAME = 1f / 60;
     private static readonly Vector2 CardSize = new Vector2(1, 1.4f);
 
-    public GameManager gameManager;
     public Deck deck;
     public GameObject[] anchors;
-    public GameObject menu, continueButton, winText, bar;
+    private GameObject menu, continueButton, winText, bar;
     private readonly Dictionary<string, (GameObject button, Action click)> buttons = new();
     private readonly List<TextMeshProUGUI> texts = new();
     private Slider volume;
@@ -68,13 +67,12 @@ public class Scene
         scene.volume.value = 1;
         scene.winText = Make("winText", canvas);
         scene.winText.SetActive(false);
-        scene.gameManager = Set(Make("GameManager").AddComponent<GameManager>(), ("Layout", layout), ("board", board),
+        var game = Set(Make("GameManager").AddComponent<GameManager>(), ("Layout", layout), ("board", board),
             ("versionText", versionText), ("bar", scene.bar),
             ("movesCounterText", scene.Text("movesCounterText", scene.bar, "Moves: 0")),
             ("timeText", scene.Text("timeText", scene.bar, "Time: 00:00")), ("menu", scene.menu),
             ("startText", scene.Text("startText", startButton, "Start")),
             ("continueButton", scene.continueButton), ("winText", scene.winText));
-        var game = scene.gameManager;
         scene.buttons["NewGame"] = (Make("NewGame", scene.menu), game.NewGame);
         scene.buttons["StartGame"] = (startButton, game.StartGame);
         scene.buttons["Continue"] = (scene.continueButton, game.Continue);

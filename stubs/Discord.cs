@@ -51,16 +51,20 @@ namespace Discord
     public class ActivityManager
     {
         internal readonly Queue<Action> requests = new Queue<Action>();
+        private Activity? presence;
 
         public void UpdateActivity(Activity activity, Action<Result> callback) => requests.Enqueue(() =>
         {
-            Console.WriteLine($"Discord presence: started {activity.Timestamps.Start}, large image {activity.Assets.LargeImage}");
+            if (!activity.Equals(presence))
+                Console.WriteLine($"Discord presence: started {activity.Timestamps.Start}, large image {activity.Assets.LargeImage}");
+            presence = activity;
             callback(Result.Ok);
         });
 
         public void ClearActivity(Action<Result> callback) => requests.Enqueue(() =>
         {
-            Console.WriteLine("Discord presence: cleared");
+            if (presence != null) Console.WriteLine("Discord presence: cleared");
+            presence = null;
             callback(Result.Ok);
         });
     }
