@@ -83,7 +83,7 @@ namespace UnityEngine
         /// </summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => new RaycastHit2D
         {
-            collider = GameObject.all.Where(g => g.activeInHierarchy && g.layer != 2)
+            collider = GameObject.all.Where(g => g.activeInHierarchy && g.layer != LayerMask.NameToLayer("Ignore Raycast"))
                 .Select(g => g.GetComponent<BoxCollider2D>())
                 .Where(c => c != null && MathF.Abs(origin.x - c.transform.position.x) <= c.size.x / 2 &&
                             MathF.Abs(origin.y - c.transform.position.y) <= c.size.y / 2)
