@@ -111,8 +111,10 @@ namespace script
 
         private void FlipCard()
         {
-            // The Y rotation is read before the slerp, so checks use last frame's angle.
+            // The Y rotation is read before the slerp, so checks use last frame's angle, as a turn of
+            // 0 to 180 degrees either way, since the engine reads -10 as 350.
             var z = flipCard.transform.eulerAngles.y;
+            if (z > 180) z = 360 - z;
             // Rotates toward -180 until the face is shown, then back toward 0.
             var endRot = endRotFlipCard ? 0 : -180;
 

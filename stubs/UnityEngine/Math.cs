@@ -69,19 +69,13 @@ namespace UnityEngine
                 (float)(cy * cx * sz - sy * sx * cz), (float)(cy * cx * cz + sy * sx * sz));
         }
 
-        /// <summary>
-        /// Each angle in [0, 360), but one a hair short of 360 reads as that small negative angle, as the engine's does.
-        /// </summary>
+        /// <summary>Each angle in [0, 360), as the engine's.</summary>
         public Vector3 eulerAngles => new Vector3(
             Degrees(Math.Asin(Math.Clamp(2.0 * (w * x - y * z), -1, 1))),
             Degrees(Math.Atan2(2.0 * (x * z + w * y), 1 - 2.0 * (x * x + y * y))),
             Degrees(Math.Atan2(2.0 * (x * y + w * z), 1 - 2.0 * (x * x + z * z))));
 
-        private static float Degrees(double radians)
-        {
-            var degrees = (radians * 180 / Math.PI % 360 + 360) % 360;
-            return (float)(degrees > 360 - 0.006 ? degrees - 360 : degrees);
-        }
+        private static float Degrees(double radians) => (float)((radians * 180 / Math.PI % 360 + 360) % 360);
 
         /// <summary>Interpolates along the shorter arc; t is clamped to [0, 1].</summary>
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
