@@ -36,7 +36,7 @@ namespace script
 
         public static string SpriteName(GameObject g)
         {
-            return g.GetComponent<SpriteRenderer>().name;
+            return g.GetComponent<SpriteRenderer>().sprite.name;
         }
 
         public static void FlipCard(GameObject card)
