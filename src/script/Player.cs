@@ -17,12 +17,12 @@ namespace script
         /// Offset for a card on another card: 0.25 lower and 0.1 closer to the camera so it
         /// overlaps visibly and draws on top.
         /// </summary>
-        public static readonly Vector3 PLACE_OFFSET = new Vector3(0, -0.25f, -0.1f);
+        public static readonly Vector3 PLACE_OFFSET = new Vector3(0, Y_OFFSET, Z_OFFSET);
 
         /// <summary>
         /// Offset for a card on an empty anchor: only closer, so it draws above it.
         /// </summary>
-        public static readonly Vector3 PLACEHOLDER_OFFSET = new Vector3(0, 0, -0.1f);
+        public static readonly Vector3 PLACEHOLDER_OFFSET = new Vector3(0, 0, Z_OFFSET);
         GameObject selectedCard;
         GameObject target;
         Vector3 targetPos;
