@@ -19,7 +19,7 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     private static AudioManager audioManager;
 
-    private Dictionary<string, Sound> soundDicitonary = new Dictionary<string, Sound>();
+    private Dictionary<string, Sound> soundDictionary = new Dictionary<string, Sound>();
 
     private void Awake()
     {
@@ -30,7 +30,7 @@ public class AudioManager : MonoBehaviour
             AudioSource audioSource = gameObject.AddComponent<AudioSource>();
             sound.Init(audioSource);
             // Keys are clip names, so two sounds sharing a clip name make Add throw during Awake.
-            soundDicitonary.Add(sound.clip.name, sound);
+            soundDictionary.Add(sound.clip.name, sound);
         }
     }
 
@@ -48,9 +48,9 @@ public class AudioManager : MonoBehaviour
 
     private static void PlaySound(string soundName, float pitch)
     {
-        if (audioManager.soundDicitonary.ContainsKey(soundName))
+        if (audioManager.soundDictionary.ContainsKey(soundName))
         {
-            Sound sound = audioManager.soundDicitonary[soundName];
+            Sound sound = audioManager.soundDictionary[soundName];
 
             // Slider value times the per-sound volume, e.g. 0.5 * 1.5 = 0.75; read on every play
             // so slider changes apply to the next sound.

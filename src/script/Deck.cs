@@ -20,16 +20,16 @@ namespace script
         /// Static and filled in Awake, so a second Deck, or a reload that keeps statics, makes Add
         /// throw on duplicate names.
         /// </summary>
-        private static Dictionary<string, Sprite> sprites2 = new Dictionary<string, Sprite>(52);
+        private static Dictionary<string, Sprite> spriteDictionary = new Dictionary<string, Sprite>(52);
 
         public List<GameObject> cards = new List<GameObject>(52);
 
-        private static Sprite Sback;
+        private static Sprite backSprite;
 
         private void Awake()
         {
             Init();
-            Sback = back;
+            backSprite = back;
         }
 
         private void Init()
@@ -37,8 +37,8 @@ namespace script
             // Assumes exactly 52 sprites are assigned; a missing entry throws.
             for (int i = 0; i < 52; i++)
             {
-                var card = sprites[i];
-                sprites2.Add(card.name, card);
+                var sprite = sprites[i];
+                spriteDictionary.Add(sprite.name, sprite);
                 cards.Add(deal(i));
             }
 
@@ -47,9 +47,9 @@ namespace script
 
         public static Sprite GetSprite(string card)
         {
-            if (sprites2.ContainsKey(card))
+            if (spriteDictionary.ContainsKey(card))
             {
-                return sprites2[card];
+                return spriteDictionary[card];
             }
 
             throw new ArgumentException($"No sprite found for card \"{card}\".");
@@ -57,17 +57,17 @@ namespace script
 
         public static Sprite GetBack()
         {
-            return Sback;
+            return backSprite;
         }
 
         public GameObject deal(int i)
         {
-            var card = sprites[i];
+            var sprite = sprites[i];
             GameObject cardObject = Instantiate(cardPrefab);
             cardObject.GetComponent<SpriteRenderer>().sprite = back;
             // The object name equals the sprite name, which Util.AsCard parses as value letter
             // then suit letter.
-            cardObject.name = card.name;
+            cardObject.name = sprite.name;
             return cardObject;
         }
 
