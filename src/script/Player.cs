@@ -113,8 +113,8 @@ namespace script
         {
             // The Y rotation is read before the slerp, so checks use last frame's angle, as a turn of
             // 0 to 180 degrees either way, since the engine reads -10 as 350.
-            var z = flipCard.transform.eulerAngles.y;
-            if (z > 180) z = 360 - z;
+            var angle = flipCard.transform.eulerAngles.y;
+            if (angle > 180) angle = 360 - angle;
             // Rotates toward -180 until the face is shown, then back toward 0.
             var endRot = endRotFlipCard ? 0 : -180;
 
@@ -123,7 +123,7 @@ namespace script
 
             // Past 90 degrees the card is edge-on, so its face sprite is swapped in there, and
             // only once.
-            if (z >= 90)
+            if (angle >= 90)
             {
                 SpriteRenderer sr = flipCard.GetComponent<SpriteRenderer>();
 
@@ -134,7 +134,7 @@ namespace script
                 }
             }
 
-            if (z <= 1 && endRotFlipCard)
+            if (angle <= 1 && endRotFlipCard)
             {
                 SetFlipCard(null);
             }
